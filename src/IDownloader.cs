@@ -9,6 +9,9 @@ namespace PELDEBEX.Client.Login.Startup
         /// <param name="versionInfo">the specified versionInfo need to be downloaded</param>       
         string Download(VersionInfo versionInfo);
 
+        /// <summary>Measures the download speed in bytes per second; 0 when it cannot.</summary>
+        int TestSpeed(VersionInfo versionInfo);
+
         /// <summary>
         /// Raised while Download runs so callers can report progress; handlers receive
         /// DownloadProgressEventArgs and should not assume the download has finished.

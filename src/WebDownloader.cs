@@ -9,7 +9,7 @@ using System.Reflection;
 using System.Threading;
 using log4net;
 using PELDEBEX.Client.Language;
-using PELDEBEX.Library.CommonLibrary;
+using PELDEBEX.Utils.Common;
 using PELDEBEX.Library.Version;
 
 #endregion

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 using log4net;
 
-using PELDEBEX.Library.CommonLibrary;
+using PELDEBEX.Utils.Win32;
 using PELDEBEX.Library.FormLibrary;
 
 using PELDEBEX.Client.Global;
@@ -733,7 +733,7 @@ namespace PELDEBEX.Client.Login.Startup
             {
                 // Tries to take default ports from a port file in the service's install folder.
                 // Any failure falls back to the fixed defaults below.
-                IWindowsInstaller wi = new WindowsInstallerProxy();
+                WindowsInstaller wi = new WindowsInstaller();
                 string servicePath = wi.GetWindowsServicePath("InfoFlo Server");
 
                 string portFilePath = Path.Combine(servicePath, "Port.txt");
