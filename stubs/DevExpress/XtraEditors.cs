@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
@@ -14,9 +15,44 @@ namespace DevExpress.XtraEditors
 
     public enum ImageLocation { Default, MiddleCenter, MiddleLeft, MiddleRight }
 
+    /// <summary>
+    /// Mono raises a modal form's Closing as soon as its DialogResult is set, in the middle of the
+    /// handler that sets it, and again for each later set or Close(). .NET closes the dialog once
+    /// that handler has returned and raises Closing once. The stand-in keeps .NET's order, so the
+    /// forms' Closing handlers see the state their click handlers leave.
+    /// </summary>
     public class XtraForm : Form
     {
+        private static readonly FieldInfo m_dialogResult = typeof(Form).GetField("dialog_result", BindingFlags.NonPublic | BindingFlags.Instance);
+
         public AppearanceObject Appearance => new AppearanceObject(this);
+
+        public new DialogResult DialogResult
+        {
+            get { return base.DialogResult; }
+            set
+            {
+                if (m_dialogResult == null || !Modal)
+                {
+                    base.DialogResult = value;
+                    return;
+                }
+                m_dialogResult.SetValue(this, value);
+                if (value != DialogResult.None)
+                    BeginInvoke(new Action(() =>
+                    {
+                        if (Visible && base.DialogResult != DialogResult.None)
+                            base.DialogResult = base.DialogResult;
+                    }));
+            }
+        }
+
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            base.OnClosing(e);
+            if (e.Cancel && m_dialogResult != null)
+                m_dialogResult.SetValue(this, DialogResult.None);
+        }
     }
 
     /// <summary>
@@ -72,6 +108,22 @@ namespace DevExpress.XtraEditors
 
     public class SimpleButton : Button
     {
+        /// <summary>Gives the button's DialogResult to its XtraForm the way .NET does (see XtraForm).</summary>
+        protected override void OnClick(EventArgs e)
+        {
+            var form = FindForm() as XtraForm;
+            DialogResult result = DialogResult;
+            if (form == null || result == DialogResult.None)
+            {
+                base.OnClick(e);
+                return;
+            }
+            form.DialogResult = result;
+            DialogResult = DialogResult.None;
+            base.OnClick(e);
+            DialogResult = result;
+        }
+
         public AppearanceObject Appearance => new AppearanceObject(this);
         public BorderStyles ButtonStyle { get; set; }
         public ImageLocation ImageLocation { get; set; }
