@@ -13,17 +13,9 @@ namespace PELDEBEX.Client.Login.Startup.Tests
         {
             SaveAndRestart(StandInConnection(1, "Office"), new Connection("Home", "me", "", "localhost", "1", "2", false, false, "", ""));
             string shown = null;
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (o, e) =>
-            {
-                var login = Application.OpenForms.OfType<frmLogin>().FirstOrDefault();
-                if (login != null && shown == null)
-                    shown = login.Text + " / " + login.SelectedConnection;
-            };
-            timer.Start();
 
-            Answering(DialogResult.Cancel, () => typeof(frmLogin).Assembly.EntryPoint.Invoke(null, null));
-            timer.Dispose();
+            Answering(DialogResult.Cancel, () => typeof(frmLogin).Assembly.EntryPoint.Invoke(null, null),
+                form => shown = form.Text + " / " + ((frmLogin)form).SelectedConnection);
 
             Assert.Equal("Client Login / Office", shown);
             Assert.Empty(Application.OpenForms.Cast<Form>());

@@ -64,10 +64,10 @@ namespace PELDEBEX.Client.Login.Startup.Tests
         }
 
         /// <summary>
-        /// Runs the action while every modal dialog that opens is closed with the answer; returns
-        /// "type: caption" of each.
+        /// Runs the action while every modal dialog that opens is looked at, then closed with the
+        /// answer; returns "type: caption: message" of each.
         /// </summary>
-        protected static List<string> Answering(DialogResult answer, Action action)
+        protected static List<string> Answering(DialogResult answer, Action action, Action<Form> look = null)
         {
             var seen = new List<Form>();
             using (var timer = new Timer { Interval = 50 })
@@ -77,13 +77,16 @@ namespace PELDEBEX.Client.Login.Startup.Tests
                     foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !seen.Contains(f)).ToList())
                     {
                         seen.Add(form);
+                        look?.Invoke(form);
                         form.DialogResult = answer;
                     }
                 };
                 timer.Start();
                 action();
             }
-            return seen.Select(f => f.GetType().Name + ": " + f.Text).ToList();
+            // Mono's message box keeps its text in a field of its own.
+            return seen.Select(f => f.GetType().Name + ": " + f.Text + ": " +
+                                    f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f)).ToList();
         }
 
         protected static T Field<T>(object form, string name)
