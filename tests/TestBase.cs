@@ -47,6 +47,8 @@ namespace PELDEBEX.Client.Login.Startup.Tests
             };
         }
 
+        internal static int FreePortForFixture() => FreePort();
+
         protected static int FreePort()
         {
             var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
