@@ -1181,12 +1181,12 @@ namespace PELDEBEX.Client.Login.Startup
             LabelControl1.Text = LanguageService.GetString("lblTitle");
             LabelControl5.Text = LanguageService.GetString("login_proxy_server_ip");
             lblIPAddress.Text = LanguageService.GetString("login_connection_label");
-            lblIPAddress2.Text = LanguageService.GetString("login_tcp_port");
-            LabelControl7.Text = LanguageService.GetString("login_password");
-            lblUsername.Text = LanguageService.GetString("login_username");
+            lblIPAddress2.Text = LanguageService.GetString("login_http_port");
+            LabelControl7.Text = LanguageService.GetString("login_username");
+            lblUsername.Text = LanguageService.GetString("login_password");
             LabelControl6.Text = LanguageService.GetString("login_proxy_server_port");
             lblPassword.Text = LanguageService.GetString("login_ip_address");
-            lblID.Text = LanguageService.GetString("login_http_port");
+            lblID.Text = LanguageService.GetString("login_tcp_port");
             cmdLogin.Text = LanguageService.GetString("cmdOk");
             cmdCancel.Text = LanguageService.GetString("cancel");
             cmdNew.Text = LanguageService.GetString("add_new");
