@@ -81,6 +81,7 @@ namespace PELDEBEX.Client.Login.Startup.Tests
                 var press = new KeyEventArgs(Keys.Control | Keys.F12);
                 Call(form, "OnKeyDown", press);
                 var window = (Form)module[0];
+                Until(() => window.InvokeRequired);
 
                 Assert.True(window.InvokeRequired);
                 Call(form, "OnKeyDown", press);
