@@ -93,6 +93,13 @@ namespace DevExpress.XtraEditors
             base.OnTextChanged(e);
             Height = Height;
         }
+
+        /// <summary>Mono stops drawing the siblings of a window sized to nothing, as an empty label is.</summary>
+        public override Size GetPreferredSize(Size proposedSize)
+        {
+            Size size = base.GetPreferredSize(proposedSize);
+            return new Size(Math.Max(size.Width, 1), size.Height);
+        }
     }
 
     public class GroupControl : GroupBox, ISupportInitialize
@@ -279,7 +286,6 @@ namespace DevExpress.XtraEditors
         public RepositoryItemCheckEdit Properties { get; }
     }
 
-    /// <summary>A link whose click raises Click.</summary>
     public class HyperLinkEdit : LinkLabel
     {
         public HyperLinkEdit()
@@ -293,12 +299,6 @@ namespace DevExpress.XtraEditors
         {
             get { return Text; }
             set { Text = value == null ? "" : value.ToString(); }
-        }
-
-        protected override void OnLinkClicked(LinkLabelLinkClickedEventArgs e)
-        {
-            base.OnLinkClicked(e);
-            OnClick(e);
         }
     }
 
@@ -322,6 +322,7 @@ namespace DevExpress.XtraEditors
         {
             Properties = new RepositoryItemProgressBar(this);
             DoubleBuffered = true;
+            SetStyle(ControlStyles.Selectable, false);
         }
 
         public RepositoryItemProgressBar Properties { get; }
