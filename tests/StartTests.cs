@@ -24,14 +24,14 @@ namespace PELDEBEX.Client.Login.Startup.Tests
         [Fact]
         public void SavedConnectionsSurviveARestart()
         {
-            var home = new Connection("Home", "me@example.com", "pw", "10.0.0.1", "5016", "80", true, true, "proxy", "3128");
+            var home = new Connection("Home", "me@example.com", "pw", "home.example", "5016", "80", true, true, "proxy", "3128");
             SaveAndRestart(StandInConnection(8443), home);
 
             Connection[] loaded = ClientRegistry.Connections;
 
             Assert.Equal(new[] { "Stand-in", "Home" }, loaded.Select(c => c.Label));
             Connection again = loaded[1];
-            Assert.Equal(new object[] { "me@example.com", "pw", "10.0.0.1", "5016", "80", true, true, "proxy", "3128", false },
+            Assert.Equal(new object[] { "me@example.com", "pw", "home.example", "5016", "80", true, true, "proxy", "3128", false },
                 new object[] { again.Username, again.Password, again.ServerIP, again.ServerPortTcp, again.ServerPortHttp,
                     again.Unsafe, again.UseProxy, again.ProxyServerIP, again.ProxyServerPort, again.IfDefault });
             Assert.True(loaded[0].IfDefault);

@@ -47,9 +47,7 @@ namespace PELDEBEX.Client.Login.Startup.Tests
             };
         }
 
-        internal static int FreePortForFixture() => FreePort();
-
-        protected static int FreePort()
+        internal static int FreePort()
         {
             var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             listener.Start();

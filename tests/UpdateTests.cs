@@ -13,7 +13,7 @@ namespace PELDEBEX.Client.Login.Startup.Tests
     /// <summary>The server stand-in with an updates folder: version 9.0 of the client as a zip, a broken package and the web's speed test file.</summary>
     public sealed class UpdateServer : IDisposable
     {
-        public readonly int Port = TestBase.FreePortForFixture();
+        public readonly int Port = TestBase.FreePort();
         public readonly string Folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private readonly StandInServer m_server;
 
@@ -93,12 +93,6 @@ namespace PELDEBEX.Client.Login.Startup.Tests
             }
         }
 
-        public static IEnumerable<object[]> Downloaders()
-        {
-            yield return new object[] { "server" };
-            yield return new object[] { "web" };
-        }
-
         private IDownloader Downloader(string kind, int port = 0)
         {
             port = port == 0 ? m_server.Port : port;
@@ -106,7 +100,8 @@ namespace PELDEBEX.Client.Login.Startup.Tests
         }
 
         [Theory]
-        [MemberData(nameof(Downloaders))]
+        [InlineData("server")]
+        [InlineData("web")]
         public void APackageIsDownloadedWithProgressAndUnpackedIntoANewFolder(string kind)
         {
             var downloader = new KeepingDownloader(Downloader(kind));
@@ -126,7 +121,8 @@ namespace PELDEBEX.Client.Login.Startup.Tests
         }
 
         [Theory]
-        [MemberData(nameof(Downloaders))]
+        [InlineData("server")]
+        [InlineData("web")]
         public void APackageThatIsNotAZipThrowsAndIsStillDeleted(string kind)
         {
             var downloader = new KeepingDownloader(Downloader(kind));
@@ -136,7 +132,8 @@ namespace PELDEBEX.Client.Login.Startup.Tests
         }
 
         [Theory]
-        [MemberData(nameof(Downloaders))]
+        [InlineData("server")]
+        [InlineData("web")]
         public void TheSpeedIsMeasuredAndIsZeroWithoutPackageOrServer(string kind)
         {
             Assert.True(Downloader(kind).TestSpeed(Version("Client-9.zip")) > 0);

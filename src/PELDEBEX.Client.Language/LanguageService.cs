@@ -33,7 +33,7 @@ namespace PELDEBEX.Client.Language
                 {
                     int eq = line.IndexOf('=');
                     if (eq > 0)
-                        strings[line.Substring(0, eq)] = line.Substring(eq + 1).Replace(@"\n", "\n");
+                        strings[line.Substring(0, eq)] = line.Substring(eq + 1);
                 }
                 m_strings = strings;
                 m_language = value;
