@@ -21,6 +21,12 @@ namespace PELDEBEX.Client.Login.Startup.Tests
             Assert.Equal(new[] { expectedDays, expectedMinutes }, new[] { trial.DaysToStartNotify, trial.MinutesToNotify });
         }
 
+        [Fact]
+        public void TheTrialSettingsComeFromTheProgramsConfig()
+        {
+            Assert.Equal(new[] { 30, 60 }, new[] { TrialNotification.Instance.DaysToStartNotify, TrialNotification.Instance.MinutesToNotify });
+        }
+
         [Theory]
         [InlineData(TrialNotificationUsage.OnLogin, "Your trial period will expire in 12 day(s).", "Continue")]
         [InlineData(TrialNotificationUsage.OnLogout, "Your trial period will expire in 12 day(s).", "Close")]

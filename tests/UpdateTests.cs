@@ -112,6 +112,8 @@ namespace PELDEBEX.Client.Login.Startup.Tests
             Assert.Equal("setup", File.ReadAllText(Path.Combine(folder, "Packages", "DotNetSetup.exe")));
             Assert.Equal(300000, new FileInfo(Path.Combine(folder, "data.bin")).Length);
             Assert.False(File.Exists(downloader.File));
+            // Unzip progress comes through the thread pool and may follow the result.
+            System.Threading.SpinWait.SpinUntil(() => { lock (download.Messages) return download.Messages.Contains("Unpacking the update..."); }, 5000);
             lock (download.Messages)
             {
                 Assert.Contains(download.Messages, m => m.StartsWith("Transferring data..."));
