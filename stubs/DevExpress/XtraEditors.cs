@@ -38,6 +38,8 @@ namespace DevExpress.XtraEditors
                     return;
                 }
                 m_dialogResult.SetValue(this, value);
+                // Set again once the handler has returned: Mono then closes the dialog, even a
+                // disabled one, as .NET does.
                 if (value != DialogResult.None)
                     BeginInvoke(new Action(() =>
                     {
