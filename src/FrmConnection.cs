@@ -379,7 +379,7 @@ namespace PELDEBEX.Client.Login.Startup
             lblIPAddress2.Name = "lblIPAddress2";
             lblIPAddress2.Size = new System.Drawing.Size(52, 13);
             lblIPAddress2.TabIndex = 10;
-            lblIPAddress2.Text = "TCP Port:";
+            lblIPAddress2.Text = "HTTP Port:";
             // 
             // m_txtPortHttp
             // 
@@ -419,7 +419,7 @@ namespace PELDEBEX.Client.Login.Startup
             lblID.Name = "lblID";
             lblID.Size = new System.Drawing.Size(46, 13);
             lblID.TabIndex = 8;
-            lblID.Text = "HTTP Port:";
+            lblID.Text = "TCP Port:";
             // 
             // m_txtIPAddress
             // 
@@ -452,7 +452,7 @@ namespace PELDEBEX.Client.Login.Startup
             lblUsername.Name = "lblUsername";
             lblUsername.Size = new System.Drawing.Size(50, 13);
             lblUsername.TabIndex = 4;
-            lblUsername.Text = "Username:";
+            lblUsername.Text = "Password:";
             // 
             // LabelControl7
             // 
@@ -460,7 +460,7 @@ namespace PELDEBEX.Client.Login.Startup
             LabelControl7.Name = "LabelControl7";
             LabelControl7.Size = new System.Drawing.Size(69, 13);
             LabelControl7.TabIndex = 2;
-            LabelControl7.Text = "Password:";
+            LabelControl7.Text = "Username:";
             // 
             // m_txtProxyServer
             // 

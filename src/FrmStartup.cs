@@ -292,9 +292,13 @@ namespace PELDEBEX.Client.Login.Startup
 				if ((ModuleInfoCollection.InstanceOf()["SOLSingleWinUI"].NumItems != 0))
 				{
 					Form f = (Form)ModuleInfoCollection.InstanceOf()["SOLSingleWinUI"][0];
-					if (f.WindowState == FormWindowState.Minimized) 
-						f.WindowState = FormWindowState.Normal;
-					f.BringToFront();
+					// The window belongs to the module's thread, so it is restored and raised there.
+					f.BeginInvoke(new MethodInvoker(delegate
+					{
+						if (f.WindowState == FormWindowState.Minimized) 
+							f.WindowState = FormWindowState.Normal;
+						f.BringToFront();
+					}));
 					return;
 				}
 				Thread t1 = new Thread(new ThreadStart(CreateSingleInstanceThread));
@@ -305,11 +309,10 @@ namespace PELDEBEX.Client.Login.Startup
 				// Background, so an open module window does not keep the process alive after the
 				// main thread ends.
 				t1.IsBackground = true;
-				t1.Start();
-				// Reset happens after the thread starts, so a Load that signals before this line
-				// is lost and the wait runs the full 10 seconds; the reset after the wait clears
-				// any late signal.
+				// Reset before the thread starts, so a Load that signals early is not lost; the
+				// reset after the wait clears any late signal.
 				this.singleInstanceGrabbedEvent.Reset();
+				t1.Start();
 				// Blocks the UI thread for at most 10000 ms until the module's Load handler
 				// signals; the result is ignored, so a timeout simply returns.
 				this.singleInstanceGrabbedEvent.WaitOne(10000, false);

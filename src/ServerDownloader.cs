@@ -18,11 +18,15 @@ namespace PELDEBEX.Client.Login.Startup {
 
         public string Download(VersionInfo versionInfo) {
             var autoUpdateDB = ServerProvider.Server.AutoUpdateDB;
-            // The handler is added on every call and never removed, so repeated downloads raise
-            // each progress event more than once.
+            // The handler is removed again after the download, so repeated downloads on the same
+            // server raise each progress event once.
             autoUpdateDB.OnProgress += autoUpdateDB_OnProgress;
 
-            return autoUpdateDB.DownloadPackage(versionInfo.Package);
+            try {
+                return autoUpdateDB.DownloadPackage(versionInfo.Package);
+            } finally {
+                autoUpdateDB.OnProgress -= autoUpdateDB_OnProgress;
+            }
         }
 
         public event EventHandler<DownloadProgressEventArgs> DownloadProgressChanged;

@@ -22,6 +22,7 @@ namespace PELDEBEX.Client.Login.Startup
         private static readonly ILog m_logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private readonly string m_baseUrl;
         private bool m_downloaded;
+        private Exception m_error;
         private EventHandler<DownloadProgressEventArgs> m_downloadProgressChanged;
 
         public WebDownloader(string baseUrl)
@@ -54,6 +55,11 @@ namespace PELDEBEX.Client.Login.Startup
             while (!m_downloaded)
                 Thread.Sleep(TimeSpan.FromSeconds(1));
 
+            if (m_error != null)
+            {
+                Disk.SafeDelete(tempFile);
+                throw m_error;
+            }
             return tempFile;
         }
 
@@ -77,10 +83,10 @@ namespace PELDEBEX.Client.Login.Startup
             bool canTestSpeed = IsValidUrl(url);
             if (!canTestSpeed)
                 return 0;
+            string tempFile = Path.GetTempFileName();
             try
             {
                 var client = new WebClient();
-                string tempFile = Path.GetTempFileName();
                 Stopwatch sw = Stopwatch.StartNew();
                 client.DownloadFile(string.Format("{0}/{1}", m_baseUrl, m_testUrl), tempFile);
                 var speed = (int) (new FileInfo(tempFile).Length/sw.Elapsed.TotalSeconds);
@@ -90,6 +96,7 @@ namespace PELDEBEX.Client.Login.Startup
             catch (Exception ex)
             {
                 m_logger.Error("Error on test web speed.", ex);
+                Disk.SafeDelete(tempFile);
                 return 0;
             }
         }
@@ -98,12 +105,13 @@ namespace PELDEBEX.Client.Login.Startup
 
         /// <summary>
         ///     Triggered when download is finished.
-        ///     Sets m_downloaded to true
+        ///     Keeps its error, if any, and sets m_downloaded to true
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void webClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            m_error = e.Error;
             m_downloaded = true;
         }
 
@@ -140,6 +148,7 @@ namespace PELDEBEX.Client.Login.Startup
                 var webResponse = (HttpWebResponse) webRequest.GetResponse();
 
                 int code = (int) webResponse.StatusCode;
+                webResponse.Close();
                 if (code >= 100 && code < 400)
                 {
                     return true;

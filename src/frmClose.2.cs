@@ -53,6 +53,7 @@ namespace PELDEBEX.Client.Login.Startup {
             InitializeComponent();
 
             InitControls();
+            changeUILanguage();
             Load += new EventHandler(frmClose_Load);            
 
             //-----------------------------------------
@@ -111,20 +112,16 @@ namespace PELDEBEX.Client.Login.Startup {
 
         // Load dealer logo
         private void LoadDealerLogo() {
-            // The search is in DllPath, but the file is then loaded from the entry executable's
-            // folder.
+            // The file is looked for and loaded in DllPath.
             var files = Directory.GetFiles(Global.Global.DllPath, Constants.DealerLogoFile);
             if (files.Length == 0) {
                 // use a gray-scale version of the standard logo
-                var pic = new Bitmap(m_picDealerLogo.Image);
-                m_picDealerLogo.Image = ConvertToGrayscale(pic);
+                using (var pic = new Bitmap(m_picDealerLogo.Image))
+                    m_picDealerLogo.Image = ConvertToGrayscale(pic);
             } else {
                 // Load Dealer (Customer) logo
                 try {
-                    var path = string.Format("{0}{1}{2}",
-                        Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location),
-                        Path.DirectorySeparatorChar,
-                        Constants.DealerLogoFile);
+                    var path = files[0];
                     var pic = new Bitmap(path);
                     var pic1 = ConvertToGrayscale(pic);
                     // The source bitmap is released once the grey copy exists, so the file is no

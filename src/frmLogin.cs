@@ -147,7 +147,16 @@ namespace PELDEBEX.Client.Login.Startup
 		/// </summary>
 		public void LoginUser()
 		{
-			bool succ = LoginUser((Connection)m_cboConnections.SelectedItem, m_txtEmailAddress.Text.Trim(), m_txtPassword.Text.Trim());
+			Connection connection = null;
+			string emailAddress = null, password = null;
+			// The controls are read on the form's own thread; this method runs on the login thread.
+			this.Invoke(new MethodInvoker(delegate
+			{
+				connection = (Connection)m_cboConnections.SelectedItem;
+				emailAddress = m_txtEmailAddress.Text.Trim();
+				password = m_txtPassword.Text.Trim();
+			}));
+			bool succ = LoginUser(connection, emailAddress, password);
 			if (m_loginResult == null) m_loginResult = new LoginResultDlg(LoginResult);
 			this.Invoke(m_loginResult, new object[] { succ });
 			
@@ -195,7 +204,7 @@ namespace PELDEBEX.Client.Login.Startup
 			Global.Global.CurrentConnection = connection;
 			Global.Global.CurrentConnection.Username = emailAddress.ToLower();
 			Global.Global.CurrentConnection.Password = password;
-			if (Global.Global.CurrentConnection.Label != m_defaultConnection.Label)
+			if (Global.Global.CurrentConnection.Label != m_defaultConnection?.Label)
 			{
 				foreach (Connection c in ClientRegistry.Connections)
 				{
@@ -279,7 +288,7 @@ namespace PELDEBEX.Client.Login.Startup
 			string msg = String.Format(LanguageService.GetString("Form.Login.Startup.frmLogin.UpdateNotifyMessage"), version.Product, version.Version);
 			string caption = LanguageService.GetString("Form.Login.Startup.frmLogin.UpdateNotifyCaption");
 
-			PELDEBEXMessageBox.Show(this, msg, caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+			DisplayMessageBox(msg, caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
 
 			IDownloader serverloader = new ServerDownloader();
 			int serverSpeed = serverloader.TestSpeed(version);

@@ -85,15 +85,15 @@ namespace PELDEBEX.Client.Login.Startup
 
         private void LoadDealerLogo()
         {
-            // Returns early when no dealer logo file is present in DllPath. The image itself is
-            // loaded from the entry assembly's folder.
+            // Returns early when no dealer logo file is present in DllPath; else the file found
+            // there is loaded.
             string[] strLogo = Directory.GetFiles(Global.Global.DllPath, Constants.DealerLogoFile);
             if (strLogo.Length == 0)
                 return;
 
             try
             {
-                string strImagePath = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location) + "\\" + Constants.DealerLogoFile;
+                string strImagePath = strLogo[0];
                 Bitmap imgDealerLogo = new Bitmap(strImagePath);
                 m_picDealerLogo.Image = imgDealerLogo;
                 // Raised above the full-size background picture so the logo shows over it.
@@ -146,23 +146,29 @@ namespace PELDEBEX.Client.Login.Startup
 				//Called whenever someone presses Ctrl + F12
 				if (ModuleInfoCollection.InstanceOf()["ConsoleViewer.Modules.frmConsoleViewer"].NumItems > 0)
 				{
-                    //If console viewer already open, just give it focus.
+                    //If console viewer already open, just give it focus, on the console's own thread.
 					Form frm = (Form) ModuleInfoCollection.InstanceOf()["ConsoleViewer.Modules.frmConsoleViewer"][0];
 					
-                    if (frm.WindowState == FormWindowState.Minimized)
-                        frm.WindowState = FormWindowState.Normal;
+                    frm.BeginInvoke(new MethodInvoker(delegate
+                    {
+                        if (frm.WindowState == FormWindowState.Minimized)
+                            frm.WindowState = FormWindowState.Normal;
 
-                    frm.BringToFront();
+                        frm.BringToFront();
+                    }));
 				}
 				else
 				{
-                    // Start the launch of console viewer on a different thread.
-                    new Thread(launchConsoleViewer) { 
+                    // Start the launch of console viewer on a different thread, an STA one as
+                    // Windows Forms needs. The event is reset first so an early Load is not lost.
+                    Thread console = new Thread(launchConsoleViewer) { 
                         Name = "Console Viewer",
                         IsBackground = true 
-                    }.Start();
-
+                    };
+                    console.SetApartmentState(ApartmentState.STA);
                     m_mreConsole.Reset();
+                    console.Start();
+
                     // Blocks the UI thread for up to 10 seconds, until the console's Load handler
                     // sets the event. If the console never loads, the handler returns after the
                     // timeout anyway. The event is reset again so a later launch starts from the

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using DevExpress.XtraEditors;
 using PELDEBEX.Client.Global;
 using Xunit;
 
@@ -47,6 +48,23 @@ namespace PELDEBEX.Client.Login.Startup.Tests
                 Assert.Equal("Your licence has expired.", Field<Control>(frmTrialReminder.InstanceOf(TrialNotificationUsage.Expired), "m_lblMessage").Text);
                 Assert.Equal(DialogResult.Cancel, login.DialogResult);
                 Assert.Null(Global.Global.ClientUserLicense);
+            }
+        }
+
+        [Fact]
+        public void WithNoDefaultConnectionTheChosenOneIsSignedInWithAndBecomesTheDefault()
+        {
+            Connection connection = StandInConnection(FreePort());
+            connection.IfDefault = false;
+            SaveAndRestart(connection);
+            using (var login = new frmLogin())
+            {
+                Connection chosen = ClientRegistry.Connections[0];
+                Field<ComboBoxEdit>(login, "m_cboConnections").SelectedItem = chosen;
+                string shown = SignIn(login);
+
+                Assert.StartsWith("MessageBoxForm: Sign In Failed: ", shown);
+                Assert.True(chosen.IfDefault);
             }
         }
 

@@ -84,7 +84,17 @@ namespace PELDEBEX.Client.Login.Startup.Tests
                 Until(() => window.InvokeRequired);
 
                 Assert.True(window.InvokeRequired);
-                Call(form, "OnKeyDown", press);
+                Assert.Equal(ApartmentState.STA, window.Invoke(new Func<ApartmentState>(() => Thread.CurrentThread.GetApartmentState())));
+                // The second press with the cross-thread check that .NET makes under a debugger.
+                Control.CheckForIllegalCrossThreadCalls = true;
+                try
+                {
+                    Call(form, "OnKeyDown", press);
+                }
+                finally
+                {
+                    Control.CheckForIllegalCrossThreadCalls = false;
+                }
                 Assert.Equal(1, module.NumItems);
                 Assert.Same(window, module[0]);
 

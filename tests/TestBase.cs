@@ -64,8 +64,8 @@ namespace PELDEBEX.Client.Login.Startup.Tests
         }
 
         /// <summary>
-        /// Runs the action while every modal dialog that opens is looked at, then closed with the
-        /// answer; returns "type: caption: message" of each.
+        /// Runs the action while every modal dialog that opens on this thread is looked at, then
+        /// closed with the answer; returns "type: caption: message" of each.
         /// </summary>
         protected static List<string> Answering(DialogResult answer, Action action, Action<Form> look = null)
         {
@@ -74,7 +74,7 @@ namespace PELDEBEX.Client.Login.Startup.Tests
             {
                 timer.Tick += (o, e) =>
                 {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !seen.Contains(f)).ToList())
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !f.InvokeRequired && !seen.Contains(f)).ToList())
                     {
                         seen.Add(form);
                         look?.Invoke(form);

@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using PELDEBEX.Client.Access.Proxy;
 using PELDEBEX.Library.Version;
 using PELDEBEX.Server.StandIn;
@@ -145,6 +149,44 @@ namespace PELDEBEX.Client.Login.Startup.Tests
             int stopped = FreePort();
             Global.Global.CurrentConnection = StandInConnection(stopped);
             Assert.Equal(0, Downloader(kind, stopped).TestSpeed(Version("Client-9.zip")));
+        }
+
+        [Fact]
+        public void AFailedWebDownloadThrowsItsError()
+        {
+            Assert.Throws<WebException>(() => Downloader("web").Download(Version("Missing.zip")));
+        }
+
+        [Fact]
+        public void TheSignInDialogAnnouncesANewerVersionOnItsOwnThreadAndReportsAFailedDownload()
+        {
+            using (var login = new frmLogin())
+            {
+                login.Show();
+                typeof(frmLogin).GetField("m_server", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(login, ServerProvider.Server);
+                // The package's server is gone by the time of the download.
+                Global.Global.CurrentConnection = StandInConnection(FreePort());
+                object updated = null;
+
+                string shown = Answering(DialogResult.OK, () =>
+                {
+                    var loginThread = new Thread(() =>
+                    {
+                        try { updated = Call(login, "CheckForUpdates"); }
+                        catch (TargetInvocationException) { }
+                    }) { IsBackground = true };
+                    loginThread.Start();
+                    // A dialog shown on the login thread itself is not answered.
+                    for (int i = 0; i < 200 && loginThread.IsAlive; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(50);
+                    }
+                }).Single();
+
+                Assert.Equal("MessageBoxForm: Update Available: A new version of PELDEBEX Client (9.0.0.0) is available and will be installed now.", shown);
+                Assert.Equal(false, updated);
+            }
         }
 
         [Fact]
