@@ -46,7 +46,7 @@ namespace PELDEBEX.Client.Login.Startup
             m_lstConnections.SelectedIndexChanged += cmdRefresh_Click;
             cmdNew.Click += cmdNew_Click;
             cmdDelete.Click += cmdDelete_Click;
-            cmdLogin.Click += cmdLogin_Click;
+            cmdOk.Click += cmdOk_Click;
             cmdCancel.Click += cmdCancel_Click;
             m_txtLabel.EditValueChanging += m_txtLabel_EditValueChanging;
             m_txtLabel.EditValueChanged += m_txtLabel_EditValueChanged;
@@ -296,37 +296,37 @@ namespace PELDEBEX.Client.Login.Startup
         {
             m_components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrmConnection));
-            LabelControl1 = new LabelControl();
-            picVFP = new PictureBox();
+            lblTitle = new LabelControl();
+            picConnection = new PictureBox();
             m_txtProxyPort = new TextEdit();
-            lblIPAddress2 = new LabelControl();
+            lblPortHttp = new LabelControl();
             m_txtPortHttp = new TextEdit();
             m_txtLabel = new TextEdit();
-            lblIPAddress = new LabelControl();
+            lblLabel = new LabelControl();
             m_txtPortTcp = new TextEdit();
-            lblID = new LabelControl();
+            lblPortTcp = new LabelControl();
             m_txtIPAddress = new TextEdit();
-            lblPassword = new LabelControl();
+            lblIPAddress = new LabelControl();
             m_txtUsername = new TextEdit();
+            lblPassword = new LabelControl();
             lblUsername = new LabelControl();
-            LabelControl7 = new LabelControl();
             m_txtProxyServer = new TextEdit();
-            LabelControl6 = new LabelControl();
+            lblProxyPort = new LabelControl();
             m_txtPassword = new TextEdit();
-            LabelControl5 = new LabelControl();
+            lblProxyServer = new LabelControl();
             cmdNew = new SimpleButton();
             cmdDelete = new SimpleButton();
             m_lstConnections = new ListView();
             colLabel = new ColumnHeader();
             imgSmallIcons = new ImageList(m_components);
-            cmdLogin = new SimpleButton();
+            cmdOk = new SimpleButton();
             cmdCancel = new SimpleButton();
-            defaultLookAndFeel1 = new DevExpress.LookAndFeel.DefaultLookAndFeel(m_components);
+            defaultLookAndFeel = new DevExpress.LookAndFeel.DefaultLookAndFeel(m_components);
             m_grpList = new GroupControl();
             m_grpSettings = new GroupControl();
             chkUnsafe = new CheckEdit();
             chkUseProxy = new CheckEdit();
-            ((System.ComponentModel.ISupportInitialize)picVFP).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)picConnection).BeginInit();
             ((System.ComponentModel.ISupportInitialize)m_txtProxyPort.Properties).BeginInit();
             ((System.ComponentModel.ISupportInitialize)m_txtPortHttp.Properties).BeginInit();
             ((System.ComponentModel.ISupportInitialize)m_txtLabel.Properties).BeginInit();
@@ -343,25 +343,25 @@ namespace PELDEBEX.Client.Login.Startup
             ((System.ComponentModel.ISupportInitialize)chkUseProxy.Properties).BeginInit();
             SuspendLayout();
             // 
-            // LabelControl1
+            // lblTitle
             // 
-            LabelControl1.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            LabelControl1.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
-            LabelControl1.Location = new System.Drawing.Point(93, 24);
-            LabelControl1.Name = "LabelControl1";
-            LabelControl1.Size = new System.Drawing.Size(427, 26);
-            LabelControl1.TabIndex = 0;
-            LabelControl1.Text = "lblTitle";
+            lblTitle.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            lblTitle.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
+            lblTitle.Location = new System.Drawing.Point(93, 24);
+            lblTitle.Name = "lblTitle";
+            lblTitle.Size = new System.Drawing.Size(427, 26);
+            lblTitle.TabIndex = 0;
+            lblTitle.Text = "lblTitle";
             // 
-            // picVFP
+            // picConnection
             // 
-            picVFP.Image = (System.Drawing.Image)resources.GetObject("picVFP.Image");
-            picVFP.Location = new System.Drawing.Point(44, 17);
-            picVFP.Name = "picVFP";
-            picVFP.Size = new System.Drawing.Size(32, 32);
-            picVFP.SizeMode = PictureBoxSizeMode.AutoSize;
-            picVFP.TabIndex = 1;
-            picVFP.TabStop = false;
+            picConnection.Image = (System.Drawing.Image)resources.GetObject("picConnection.Image");
+            picConnection.Location = new System.Drawing.Point(44, 17);
+            picConnection.Name = "picConnection";
+            picConnection.Size = new System.Drawing.Size(32, 32);
+            picConnection.SizeMode = PictureBoxSizeMode.AutoSize;
+            picConnection.TabIndex = 1;
+            picConnection.TabStop = false;
             // 
             // m_txtProxyPort
             // 
@@ -373,13 +373,13 @@ namespace PELDEBEX.Client.Login.Startup
             m_txtProxyPort.TabIndex = 16;
             m_txtProxyPort.EditValueChanged += m_txtProxyPort_EditValueChanged;
             // 
-            // lblIPAddress2
+            // lblPortHttp
             // 
-            lblIPAddress2.Location = new System.Drawing.Point(21, 191);
-            lblIPAddress2.Name = "lblIPAddress2";
-            lblIPAddress2.Size = new System.Drawing.Size(52, 13);
-            lblIPAddress2.TabIndex = 10;
-            lblIPAddress2.Text = "HTTP Port:";
+            lblPortHttp.Location = new System.Drawing.Point(21, 191);
+            lblPortHttp.Name = "lblPortHttp";
+            lblPortHttp.Size = new System.Drawing.Size(52, 13);
+            lblPortHttp.TabIndex = 10;
+            lblPortHttp.Text = "HTTP Port:";
             // 
             // m_txtPortHttp
             // 
@@ -397,13 +397,13 @@ namespace PELDEBEX.Client.Login.Startup
             m_txtLabel.Size = new System.Drawing.Size(177, 20);
             m_txtLabel.TabIndex = 1;
             // 
-            // lblIPAddress
+            // lblLabel
             // 
-            lblIPAddress.Location = new System.Drawing.Point(21, 41);
-            lblIPAddress.Name = "lblIPAddress";
-            lblIPAddress.Size = new System.Drawing.Size(29, 13);
-            lblIPAddress.TabIndex = 0;
-            lblIPAddress.Text = "Label:";
+            lblLabel.Location = new System.Drawing.Point(21, 41);
+            lblLabel.Name = "lblLabel";
+            lblLabel.Size = new System.Drawing.Size(29, 13);
+            lblLabel.TabIndex = 0;
+            lblLabel.Text = "Label:";
             // 
             // m_txtPortTcp
             // 
@@ -413,13 +413,13 @@ namespace PELDEBEX.Client.Login.Startup
             m_txtPortTcp.Size = new System.Drawing.Size(177, 20);
             m_txtPortTcp.TabIndex = 9;
             // 
-            // lblID
+            // lblPortTcp
             // 
-            lblID.Location = new System.Drawing.Point(21, 161);
-            lblID.Name = "lblID";
-            lblID.Size = new System.Drawing.Size(46, 13);
-            lblID.TabIndex = 8;
-            lblID.Text = "TCP Port:";
+            lblPortTcp.Location = new System.Drawing.Point(21, 161);
+            lblPortTcp.Name = "lblPortTcp";
+            lblPortTcp.Size = new System.Drawing.Size(46, 13);
+            lblPortTcp.TabIndex = 8;
+            lblPortTcp.Text = "TCP Port:";
             // 
             // m_txtIPAddress
             // 
@@ -429,13 +429,13 @@ namespace PELDEBEX.Client.Login.Startup
             m_txtIPAddress.Size = new System.Drawing.Size(177, 20);
             m_txtIPAddress.TabIndex = 7;
             // 
-            // lblPassword
+            // lblIPAddress
             // 
-            lblPassword.Location = new System.Drawing.Point(21, 131);
-            lblPassword.Name = "lblPassword";
-            lblPassword.Size = new System.Drawing.Size(49, 13);
-            lblPassword.TabIndex = 6;
-            lblPassword.Text = "Server IP:";
+            lblIPAddress.Location = new System.Drawing.Point(21, 131);
+            lblIPAddress.Name = "lblIPAddress";
+            lblIPAddress.Size = new System.Drawing.Size(49, 13);
+            lblIPAddress.TabIndex = 6;
+            lblIPAddress.Text = "Server IP:";
             // 
             // m_txtUsername
             // 
@@ -446,21 +446,21 @@ namespace PELDEBEX.Client.Login.Startup
             m_txtUsername.Size = new System.Drawing.Size(177, 20);
             m_txtUsername.TabIndex = 3;
             // 
+            // lblPassword
+            // 
+            lblPassword.Location = new System.Drawing.Point(21, 101);
+            lblPassword.Name = "lblPassword";
+            lblPassword.Size = new System.Drawing.Size(50, 13);
+            lblPassword.TabIndex = 4;
+            lblPassword.Text = "Password:";
+            // 
             // lblUsername
             // 
-            lblUsername.Location = new System.Drawing.Point(21, 101);
+            lblUsername.Location = new System.Drawing.Point(21, 71);
             lblUsername.Name = "lblUsername";
-            lblUsername.Size = new System.Drawing.Size(50, 13);
-            lblUsername.TabIndex = 4;
-            lblUsername.Text = "Password:";
-            // 
-            // LabelControl7
-            // 
-            LabelControl7.Location = new System.Drawing.Point(21, 71);
-            LabelControl7.Name = "LabelControl7";
-            LabelControl7.Size = new System.Drawing.Size(69, 13);
-            LabelControl7.TabIndex = 2;
-            LabelControl7.Text = "Username:";
+            lblUsername.Size = new System.Drawing.Size(69, 13);
+            lblUsername.TabIndex = 2;
+            lblUsername.Text = "Username:";
             // 
             // m_txtProxyServer
             // 
@@ -472,13 +472,13 @@ namespace PELDEBEX.Client.Login.Startup
             m_txtProxyServer.TabIndex = 14;
             m_txtProxyServer.EditValueChanged += m_txtProxyServer_EditValueChanged;
             // 
-            // LabelControl6
+            // lblProxyPort
             // 
-            LabelControl6.Location = new System.Drawing.Point(21, 287);
-            LabelControl6.Name = "LabelControl6";
-            LabelControl6.Size = new System.Drawing.Size(89, 13);
-            LabelControl6.TabIndex = 15;
-            LabelControl6.Text = "Proxy Server Port:";
+            lblProxyPort.Location = new System.Drawing.Point(21, 287);
+            lblProxyPort.Name = "lblProxyPort";
+            lblProxyPort.Size = new System.Drawing.Size(89, 13);
+            lblProxyPort.TabIndex = 15;
+            lblProxyPort.Text = "Proxy Server Port:";
             // 
             // m_txtPassword
             // 
@@ -488,13 +488,13 @@ namespace PELDEBEX.Client.Login.Startup
             m_txtPassword.Size = new System.Drawing.Size(177, 20);
             m_txtPassword.TabIndex = 5;
             // 
-            // LabelControl5
+            // lblProxyServer
             // 
-            LabelControl5.Location = new System.Drawing.Point(21, 257);
-            LabelControl5.Name = "LabelControl5";
-            LabelControl5.Size = new System.Drawing.Size(79, 13);
-            LabelControl5.TabIndex = 13;
-            LabelControl5.Text = "Proxy Server IP:";
+            lblProxyServer.Location = new System.Drawing.Point(21, 257);
+            lblProxyServer.Name = "lblProxyServer";
+            lblProxyServer.Size = new System.Drawing.Size(79, 13);
+            lblProxyServer.TabIndex = 13;
+            lblProxyServer.Text = "Proxy Server IP:";
             // 
             // cmdNew
             // 
@@ -547,16 +547,16 @@ namespace PELDEBEX.Client.Login.Startup
             imgSmallIcons.TransparentColor = System.Drawing.Color.Transparent;
             imgSmallIcons.Images.SetKeyName(0, "");
             // 
-            // cmdLogin
+            // cmdOk
             // 
-            cmdLogin.Appearance.BackColor = System.Drawing.Color.White;
-            cmdLogin.Appearance.Options.UseBackColor = true;
-            cmdLogin.ButtonStyle = DevExpress.XtraEditors.Controls.BorderStyles.Flat;
-            cmdLogin.Location = new System.Drawing.Point(174, 455);
-            cmdLogin.Name = "cmdLogin";
-            cmdLogin.Size = new System.Drawing.Size(100, 26);
-            cmdLogin.TabIndex = 3;
-            cmdLogin.Text = "OK";
+            cmdOk.Appearance.BackColor = System.Drawing.Color.White;
+            cmdOk.Appearance.Options.UseBackColor = true;
+            cmdOk.ButtonStyle = DevExpress.XtraEditors.Controls.BorderStyles.Flat;
+            cmdOk.Location = new System.Drawing.Point(174, 455);
+            cmdOk.Name = "cmdOk";
+            cmdOk.Size = new System.Drawing.Size(100, 26);
+            cmdOk.TabIndex = 3;
+            cmdOk.Text = "OK";
             // 
             // cmdCancel
             // 
@@ -570,9 +570,9 @@ namespace PELDEBEX.Client.Login.Startup
             cmdCancel.TabIndex = 4;
             cmdCancel.Text = "Cancel";
             // 
-            // defaultLookAndFeel1
+            // defaultLookAndFeel
             // 
-            defaultLookAndFeel1.LookAndFeel.SkinName = "Money Twins";
+            defaultLookAndFeel.LookAndFeel.SkinName = "Money Twins";
             // 
             // m_grpList
             // 
@@ -590,20 +590,20 @@ namespace PELDEBEX.Client.Login.Startup
             m_grpSettings.Controls.Add(chkUnsafe);
             m_grpSettings.Controls.Add(chkUseProxy);
             m_grpSettings.Controls.Add(m_txtProxyPort);
-            m_grpSettings.Controls.Add(LabelControl7);
+            m_grpSettings.Controls.Add(lblUsername);
             m_grpSettings.Controls.Add(m_txtProxyServer);
-            m_grpSettings.Controls.Add(LabelControl5);
-            m_grpSettings.Controls.Add(LabelControl6);
-            m_grpSettings.Controls.Add(lblIPAddress);
-            m_grpSettings.Controls.Add(lblIPAddress2);
+            m_grpSettings.Controls.Add(lblProxyServer);
+            m_grpSettings.Controls.Add(lblProxyPort);
+            m_grpSettings.Controls.Add(lblLabel);
+            m_grpSettings.Controls.Add(lblPortHttp);
             m_grpSettings.Controls.Add(m_txtLabel);
             m_grpSettings.Controls.Add(m_txtPortHttp);
-            m_grpSettings.Controls.Add(lblUsername);
+            m_grpSettings.Controls.Add(lblPassword);
             m_grpSettings.Controls.Add(m_txtUsername);
             m_grpSettings.Controls.Add(m_txtPassword);
-            m_grpSettings.Controls.Add(lblPassword);
+            m_grpSettings.Controls.Add(lblIPAddress);
             m_grpSettings.Controls.Add(m_txtIPAddress);
-            m_grpSettings.Controls.Add(lblID);
+            m_grpSettings.Controls.Add(lblPortTcp);
             m_grpSettings.Controls.Add(m_txtPortTcp);
             m_grpSettings.Location = new System.Drawing.Point(235, 77);
             m_grpSettings.Name = "m_grpSettings";
@@ -631,16 +631,16 @@ namespace PELDEBEX.Client.Login.Startup
             //
             // FrmConnection
             // 
-            AcceptButton = cmdLogin;
+            AcceptButton = cmdOk;
             AutoScaleBaseSize = new System.Drawing.Size(5, 14);
             CancelButton = cmdCancel;
             ClientSize = new System.Drawing.Size(563, 497);
             Controls.Add(m_grpSettings);
             Controls.Add(m_grpList);
             Controls.Add(cmdCancel);
-            Controls.Add(cmdLogin);
-            Controls.Add(picVFP);
-            Controls.Add(LabelControl1);
+            Controls.Add(cmdOk);
+            Controls.Add(picConnection);
+            Controls.Add(lblTitle);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             Icon = (System.Drawing.Icon)resources.GetObject("$this.Icon");
             MaximizeBox = false;
@@ -648,7 +648,7 @@ namespace PELDEBEX.Client.Login.Startup
             Name = "FrmConnection";
             StartPosition = FormStartPosition.CenterParent;
             Text = "Login";
-            ((System.ComponentModel.ISupportInitialize)picVFP).EndInit();
+            ((System.ComponentModel.ISupportInitialize)picConnection).EndInit();
             ((System.ComponentModel.ISupportInitialize)m_txtProxyPort.Properties).EndInit();
             ((System.ComponentModel.ISupportInitialize)m_txtPortHttp.Properties).EndInit();
             ((System.ComponentModel.ISupportInitialize)m_txtLabel.Properties).EndInit();
@@ -668,32 +668,32 @@ namespace PELDEBEX.Client.Login.Startup
             PerformLayout();
         }
 
-        private LabelControl LabelControl1;
-        private PictureBox picVFP;
+        private LabelControl lblTitle;
+        private PictureBox picConnection;
         private ListView m_lstConnections;
-        private LabelControl lblIPAddress;
+        private LabelControl lblLabel;
         private TextEdit m_txtProxyPort;
         private SimpleButton cmdNew;
         private SimpleButton cmdDelete;
-        private LabelControl lblIPAddress2;
+        private LabelControl lblPortHttp;
         private TextEdit m_txtPortHttp;
         private TextEdit m_txtLabel;
         private ImageList imgSmallIcons;
         private ColumnHeader colLabel;
-        private SimpleButton cmdLogin;
+        private SimpleButton cmdOk;
         private SimpleButton cmdCancel;
         private TextEdit m_txtPortTcp;
-        private LabelControl LabelControl6;
+        private LabelControl lblProxyPort;
         private TextEdit m_txtIPAddress;
-        private LabelControl lblPassword;
+        private LabelControl lblIPAddress;
         private TextEdit m_txtUsername;
+        private LabelControl lblPassword;
         private LabelControl lblUsername;
-        private LabelControl LabelControl7;
         private TextEdit m_txtProxyServer;
-        private LabelControl LabelControl5;
+        private LabelControl lblProxyServer;
         private TextEdit m_txtPassword;
-        private LabelControl lblID;
-        private DevExpress.LookAndFeel.DefaultLookAndFeel defaultLookAndFeel1;
+        private LabelControl lblPortTcp;
+        private DevExpress.LookAndFeel.DefaultLookAndFeel defaultLookAndFeel;
         private GroupControl m_grpList;
         private GroupControl m_grpSettings;
         private CheckEdit chkUseProxy;
@@ -1074,7 +1074,7 @@ namespace PELDEBEX.Client.Login.Startup
         /// The flag is cleared before Close so the Closing handler doesn't ask again about changes
         /// that were just saved.
         /// </summary>
-        private void cmdLogin_Click(object sender, EventArgs e)
+        private void cmdOk_Click(object sender, EventArgs e)
         {
             SaveSettingGlobal();
             DialogResult = DialogResult.OK;
@@ -1178,16 +1178,16 @@ namespace PELDEBEX.Client.Login.Startup
         {
             chkUnsafe.Properties.Caption = LanguageService.GetString("connection_unsafe");
             chkUseProxy.Properties.Caption = LanguageService.GetString("labelFrmGlobalSettingsLabelProxyServer");
-            LabelControl1.Text = LanguageService.GetString("lblTitle");
-            LabelControl5.Text = LanguageService.GetString("login_proxy_server_ip");
-            lblIPAddress.Text = LanguageService.GetString("login_connection_label");
-            lblIPAddress2.Text = LanguageService.GetString("login_http_port");
-            LabelControl7.Text = LanguageService.GetString("login_username");
-            lblUsername.Text = LanguageService.GetString("login_password");
-            LabelControl6.Text = LanguageService.GetString("login_proxy_server_port");
-            lblPassword.Text = LanguageService.GetString("login_ip_address");
-            lblID.Text = LanguageService.GetString("login_tcp_port");
-            cmdLogin.Text = LanguageService.GetString("cmdOk");
+            lblTitle.Text = LanguageService.GetString("lblTitle");
+            lblProxyServer.Text = LanguageService.GetString("login_proxy_server_ip");
+            lblLabel.Text = LanguageService.GetString("login_connection_label");
+            lblPortHttp.Text = LanguageService.GetString("login_http_port");
+            lblUsername.Text = LanguageService.GetString("login_username");
+            lblPassword.Text = LanguageService.GetString("login_password");
+            lblProxyPort.Text = LanguageService.GetString("login_proxy_server_port");
+            lblIPAddress.Text = LanguageService.GetString("login_ip_address");
+            lblPortTcp.Text = LanguageService.GetString("login_tcp_port");
+            cmdOk.Text = LanguageService.GetString("cmdOk");
             cmdCancel.Text = LanguageService.GetString("cancel");
             cmdNew.Text = LanguageService.GetString("add_new");
             cmdDelete.Text = LanguageService.GetString("delete_connection");

@@ -22,7 +22,7 @@ namespace PELDEBEX.Client.Login.Startup.Tests
                 m_form = kind == "frmConnection" ? (Form)new frmConnection() : new FrmConnection();
                 m_names = kind == "frmConnection"
                     ? new[] { "m_lvwConnections", "m_cmdAdd", "m_cmdOK", "m_txtLabel", "m_txtServerIP", "m_txtServerPortTcp", "m_txtServerPortHttp", "m_txtUsername" }
-                    : new[] { "m_lstConnections", "cmdNew", "cmdLogin", "m_txtLabel", "m_txtIPAddress", "m_txtPortTcp", "m_txtPortHttp", "m_txtUsername" };
+                    : new[] { "m_lstConnections", "cmdNew", "cmdOk", "m_txtLabel", "m_txtIPAddress", "m_txtPortTcp", "m_txtPortHttp", "m_txtUsername" };
                 m_form.Show();
             }
 
