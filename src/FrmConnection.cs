@@ -36,14 +36,14 @@ namespace PELDEBEX.Client.Login.Startup
             m_blnLoading = false;
             // RefreshListViewItems may have selected the default connection without filling the
             // editors, so the editors are brought in line with that selection here.
-            cmdRefresh_Click(this, null);
+            m_lstConnections_SelectedIndexChanged(this, null);
 
             LocalizeControl();
         }
 
         private void RegisterEvents()
         {
-            m_lstConnections.SelectedIndexChanged += cmdRefresh_Click;
+            m_lstConnections.SelectedIndexChanged += m_lstConnections_SelectedIndexChanged;
             cmdNew.Click += cmdNew_Click;
             cmdDelete.Click += cmdDelete_Click;
             cmdOk.Click += cmdOk_Click;
@@ -91,7 +91,7 @@ namespace PELDEBEX.Client.Login.Startup
                     break;
                 }
             }
-            cmdRefresh_Click(this, null);
+            m_lstConnections_SelectedIndexChanged(this, null);
         }
 
         /// <summary>
@@ -134,18 +134,18 @@ namespace PELDEBEX.Client.Login.Startup
             m_txtProxyPort.Text = null;
         }
 
-        private void ShowItemGlobal(Connection o)
+        private void ShowItemGlobal(Connection connection)
         {
-            m_txtLabel.Text = o.Label;
-            m_txtUsername.Text = o.Username;
-            m_txtPassword.Text = o.Password;
-            m_txtIPAddress.Text = o.ServerIP;
-            m_txtPortTcp.Text = o.ServerPortTcp;
-            m_txtPortHttp.Text = o.ServerPortHttp;
-            chkUnsafe.Checked = o.Unsafe;
-            chkUseProxy.Checked = o.UseProxy;
-            m_txtProxyServer.Text = o.ProxyServerIP;
-            m_txtProxyPort.Text = o.ProxyServerPort;
+            m_txtLabel.Text = connection.Label;
+            m_txtUsername.Text = connection.Username;
+            m_txtPassword.Text = connection.Password;
+            m_txtIPAddress.Text = connection.ServerIP;
+            m_txtPortTcp.Text = connection.ServerPortTcp;
+            m_txtPortHttp.Text = connection.ServerPortHttp;
+            chkUnsafe.Checked = connection.Unsafe;
+            chkUseProxy.Checked = connection.UseProxy;
+            m_txtProxyServer.Text = connection.ProxyServerIP;
+            m_txtProxyPort.Text = connection.ProxyServerPort;
         }
 
         /// <summary>
@@ -155,10 +155,9 @@ namespace PELDEBEX.Client.Login.Startup
         /// returns false if an earlier item equals c. So with two equal connections the first in
         /// list order is kept and the later one is left out.
         /// </summary>
-        private bool AddConnection(ListViewItem o)
+        private bool IsConnectionValid(ListViewItem item)
         {
-            Connection x = (Connection)o.Tag;
-            Connection c = x;
+            Connection c = (Connection)item.Tag;
             if ((string.IsNullOrEmpty(c.Label) ||
                  string.IsNullOrEmpty(c.ServerIP) ||
                  string.IsNullOrEmpty(c.ServerPortTcp) && string.IsNullOrEmpty(c.ServerPortHttp)))
@@ -188,9 +187,7 @@ namespace PELDEBEX.Client.Login.Startup
             m_lstConnections.Items.Clear();
             m_lstConnections.SelectedItems.Clear();
 
-            List<Connection> connectionList = new List<Connection>(ClientRegistry.Connections);
-
-            foreach (Connection connection in connectionList.OrderBy(x => x.Label).ToList())
+            foreach (Connection connection in ClientRegistry.Connections.OrderBy(x => x.Label))
             {
                 ListViewItem item = new ListViewItem(connection.Label, 0) { Tag = connection };
                 m_lstConnections.Items.Add(item);
@@ -204,26 +201,26 @@ namespace PELDEBEX.Client.Login.Startup
 
 
         /// <summary>
-        /// Rebuilds the stored list from the list view. An item rejected by AddConnection is
+        /// Rebuilds the stored list from the list view. An item rejected by IsConnectionValid is
         /// dropped without a message. IfDefault mirrors the selection, and because the list has
         /// MultiSelect off, at most one saved connection ends up as the default.
         /// </summary>
         private void SaveSettingGlobal()
         {
-            List<Connection> tmp = new List<Connection>();
+            List<Connection> connections = new List<Connection>();
             foreach (ListViewItem item in m_lstConnections.Items)
             {
-                if (AddConnection(item))
+                if (IsConnectionValid(item))
                 {
-                    Connection o = (Connection)item.Tag;
-                    o.IfDefault = item.Selected;
-                    tmp.Add(o);
+                    Connection connection = (Connection)item.Tag;
+                    connection.IfDefault = item.Selected;
+                    connections.Add(connection);
                 }
             }
 
             // The stored array is replaced as a whole before saving, so connections deleted in the
             // dialog are gone from the registry too.
-            ClientRegistry.Connections = tmp.ToArray();
+            ClientRegistry.Connections = connections.ToArray();
             ClientRegistry.SaveConnections();
         }
 
@@ -706,10 +703,10 @@ namespace PELDEBEX.Client.Login.Startup
         /// <summary>
         /// Every programmatic fill of the editors runs with m_bInternalEventCompilance set, so the
         /// EditValueChanged and CheckedChanged handlers don't write the shown values back into the
-        /// Connection or mark the settings as changed. It is also the SelectedIndexChanged handler,
-        /// so picking a list item goes through here too.
+        /// Connection or mark the settings as changed. LoadSettings and SelectConnection call it
+        /// too, besides picking a list item.
         /// </summary>
-        private void cmdRefresh_Click(object sender, EventArgs e)
+        private void m_lstConnections_SelectedIndexChanged(object sender, EventArgs e)
         {
             // While the list is being rebuilt, selecting the default item must not fill the
             // editors; LoadSettings makes one explicit call once loading is over.
@@ -842,7 +839,7 @@ namespace PELDEBEX.Client.Login.Startup
 
         /// <summary>
         /// The empty and duplicate checks only warn. Focus still moves on and the value stays, so a
-        /// blank or repeated label can still reach SaveSettingGlobal, where AddConnection filters
+        /// blank or repeated label can still reach SaveSettingGlobal, where IsConnectionValid filters
         /// it.
         /// </summary>
         private void m_txtLabel_Leave(object sender, EventArgs e)
