@@ -27,7 +27,7 @@ namespace PELDEBEX.Client.Login.Startup
             LanguageService.LanguageChanged += OnLanguageChanged;
         }
 
-        private void OnLoadDlg(object o, EventArgs x)
+        private void OnLoadDlg(object sender, EventArgs e)
         {
             progressBar.AutoProgressExpectedSeconds = 20D;
             progressBar.AutoProgressStart();
@@ -86,8 +86,7 @@ namespace PELDEBEX.Client.Login.Startup
                 // grey copy is what the picture box keeps.
                 using (var origImg = new Bitmap(Constants.DealerLogoFile))
                 {
-                    var newImg = ImageToGray(origImg);
-                    pictureBox1.Image = newImg;
+                    pictureBoxLogo.Image = ImageToGray(origImg);
                 }
             }
             catch (Exception e)
@@ -145,9 +144,9 @@ namespace PELDEBEX.Client.Login.Startup
 
         private delegate void SetStatusHandler(string msg);
 
-        private void DoSetStatusMsg(string o)
+        private void DoSetStatusMsg(string msg)
         {
-            lbl_msg.Text = o;
+            lbl_msg.Text = msg;
         }
 
         #region DESIGNER CODE
@@ -155,28 +154,28 @@ namespace PELDEBEX.Client.Login.Startup
         private void InitializeComponent()
         {
             var resources = new System.ComponentModel.ComponentResourceManager(typeof(FrmClose));
-            pictureBox1 = new System.Windows.Forms.PictureBox();
+            pictureBoxLogo = new System.Windows.Forms.PictureBox();
             lbl_msg = new DevExpress.XtraEditors.LabelControl();
             Lbl_selrozo = new DevExpress.XtraEditors.LabelControl();
             Lbl_version = new DevExpress.XtraEditors.LabelControl();
             Lbl_customer = new DevExpress.XtraEditors.LabelControl();
             progressBar = new ProgressBarControlCustom();
-            ((System.ComponentModel.ISupportInitialize)pictureBox1).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)pictureBoxLogo).BeginInit();
             ((System.ComponentModel.ISupportInitialize)progressBar.Properties).BeginInit();
             SuspendLayout();
             // 
-            // pictureBox1
+            // pictureBoxLogo
             // 
-            pictureBox1.BackColor = System.Drawing.Color.White;
-            pictureBox1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            pictureBox1.Dock = System.Windows.Forms.DockStyle.Fill;
-            pictureBox1.Image = (System.Drawing.Image)resources.GetObject("pictureBox1.Image");
-            pictureBox1.Location = new System.Drawing.Point(0, 0);
-            pictureBox1.Name = "pictureBox1";
-            pictureBox1.Size = new System.Drawing.Size(487, 325);
-            pictureBox1.SizeMode = System.Windows.Forms.PictureBoxSizeMode.CenterImage;
-            pictureBox1.TabIndex = 0;
-            pictureBox1.TabStop = false;
+            pictureBoxLogo.BackColor = System.Drawing.Color.White;
+            pictureBoxLogo.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            pictureBoxLogo.Dock = System.Windows.Forms.DockStyle.Fill;
+            pictureBoxLogo.Image = (System.Drawing.Image)resources.GetObject("pictureBoxLogo.Image");
+            pictureBoxLogo.Location = new System.Drawing.Point(0, 0);
+            pictureBoxLogo.Name = "pictureBoxLogo";
+            pictureBoxLogo.Size = new System.Drawing.Size(487, 325);
+            pictureBoxLogo.SizeMode = System.Windows.Forms.PictureBoxSizeMode.CenterImage;
+            pictureBoxLogo.TabIndex = 0;
+            pictureBoxLogo.TabStop = false;
             // 
             // lbl_msg
             // 
@@ -242,20 +241,20 @@ namespace PELDEBEX.Client.Login.Startup
             Controls.Add(Lbl_version);
             Controls.Add(Lbl_customer);
             Controls.Add(lbl_msg);
-            Controls.Add(pictureBox1);
+            Controls.Add(pictureBoxLogo);
             Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             Icon = (System.Drawing.Icon)resources.GetObject("$this.Icon");
             Name = "Frm_auto_update";
             StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             Text = "OEM Update";
-            ((System.ComponentModel.ISupportInitialize)pictureBox1).EndInit();
+            ((System.ComponentModel.ISupportInitialize)pictureBoxLogo).EndInit();
             ((System.ComponentModel.ISupportInitialize)progressBar.Properties).EndInit();
             ResumeLayout(false);
             PerformLayout();
         }
 
-        private void OnLanguageChanged(object o, string newCulture)
+        private void OnLanguageChanged(object sender, string newCulture)
         {
             if (InvokeRequired)
             {
@@ -281,7 +280,7 @@ namespace PELDEBEX.Client.Login.Startup
         #region MEMBER VARIABLES
 
         private DevExpress.XtraEditors.LabelControl lbl_msg;
-        private System.Windows.Forms.PictureBox pictureBox1;
+        private System.Windows.Forms.PictureBox pictureBoxLogo;
         private DevExpress.XtraEditors.LabelControl Lbl_selrozo;
         private DevExpress.XtraEditors.LabelControl Lbl_version;
         private DevExpress.XtraEditors.LabelControl Lbl_customer;

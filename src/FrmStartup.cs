@@ -22,7 +22,7 @@ namespace PELDEBEX.Client.Login.Startup
 		private DevExpress.XtraEditors.LabelControl labelControlCompanyName;
 		private System.ComponentModel.IContainer components; // Required designer variable.
 		private System.Windows.Forms.PictureBox pictureBoxPELDEBEXLogo;
-        private ProgressBarControlCustom progressBarControlCustom3;
+        private ProgressBarControlCustom progressBarControlCustom;
         private delegate void StatusTextSetter(string msg);
         private StatusTextSetter setStatusHandler;
   		private Form			singleInstanceModule = null;
@@ -68,14 +68,14 @@ namespace PELDEBEX.Client.Login.Startup
             this.ResumeLayout(true);
 
             // Put the dealer icon up there if present
-            string ff = System.String.Format(@"{0}{1}..\Config\Icons\Icon.ico"
+            string iconPath = System.String.Format(@"{0}{1}..\Config\Icons\Icon.ico"
                 , System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location),
                 System.IO.Path.DirectorySeparatorChar);
 
             // The icon is optional; without the file the embedded resource icon set above stays.
-            if (System.IO.File.Exists(ff))
+            if (System.IO.File.Exists(iconPath))
             {
-                this.Icon = new System.Drawing.Icon(ff);
+                this.Icon = new System.Drawing.Icon(iconPath);
             }
 
             // Define delegate
@@ -97,8 +97,8 @@ namespace PELDEBEX.Client.Login.Startup
 		{
 			// Overrides any designer value; the bar advances on its own over about 20 seconds
 			// regardless of real progress.
-			progressBarControlCustom3.AutoProgressExpectedSeconds = 20;
-			progressBarControlCustom3.AutoProgressStart();
+			progressBarControlCustom.AutoProgressExpectedSeconds = 20;
+			progressBarControlCustom.AutoProgressStart();
 		}
 
 		/// <summary>
@@ -114,8 +114,7 @@ namespace PELDEBEX.Client.Login.Startup
 
 			try
 			{
-				System.Drawing.Bitmap bit = new System.Drawing.Bitmap(Constants.DealerLogoFile);
-				this.pictureBoxPELDEBEXLogo.Image = bit;
+				this.pictureBoxPELDEBEXLogo.Image = new System.Drawing.Bitmap(Constants.DealerLogoFile);
 			}
 			catch (Exception e)
 			{
@@ -182,9 +181,9 @@ namespace PELDEBEX.Client.Login.Startup
 			this.labelControlUser = new DevExpress.XtraEditors.LabelControl();
 			this.labelControlVersion = new DevExpress.XtraEditors.LabelControl();
 			this.pictureBoxPELDEBEXLogo = new System.Windows.Forms.PictureBox();
-			this.progressBarControlCustom3 = new ProgressBarControlCustom();
+			this.progressBarControlCustom = new ProgressBarControlCustom();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBoxPELDEBEXLogo)).BeginInit();
-			((System.ComponentModel.ISupportInitialize)(this.progressBarControlCustom3.Properties)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.progressBarControlCustom.Properties)).BeginInit();
 			this.SuspendLayout();
 			// 
 			// labelControlStatus
@@ -240,26 +239,26 @@ namespace PELDEBEX.Client.Login.Startup
 			this.pictureBoxPELDEBEXLogo.TabIndex = 0;
 			this.pictureBoxPELDEBEXLogo.TabStop = false;
 			// 
-			// progressBarControlCustom3
+			// progressBarControlCustom
 			// 
-			this.progressBarControlCustom3.AutoProgressExpectedSeconds = 20D;
-			this.progressBarControlCustom3.Location = new System.Drawing.Point(14, 310);
-			this.progressBarControlCustom3.Name = "progressBarControlCustom3";
-			this.progressBarControlCustom3.Properties.Appearance.Font = new System.Drawing.Font("Tahoma", 8F);
-			this.progressBarControlCustom3.Properties.Appearance.ForeColor = System.Drawing.Color.Black;
-			this.progressBarControlCustom3.Properties.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
-			this.progressBarControlCustom3.Properties.EndColor = System.Drawing.Color.Black;
-			this.progressBarControlCustom3.Properties.LookAndFeel.UseDefaultLookAndFeel = false;
-			this.progressBarControlCustom3.Properties.ProgressViewStyle = DevExpress.XtraEditors.Controls.ProgressViewStyle.Broken;
-			this.progressBarControlCustom3.Properties.StartColor = System.Drawing.Color.Black;
-			this.progressBarControlCustom3.Size = new System.Drawing.Size(458, 1);
-			this.progressBarControlCustom3.TabIndex = 10;
+			this.progressBarControlCustom.AutoProgressExpectedSeconds = 20D;
+			this.progressBarControlCustom.Location = new System.Drawing.Point(14, 310);
+			this.progressBarControlCustom.Name = "progressBarControlCustom";
+			this.progressBarControlCustom.Properties.Appearance.Font = new System.Drawing.Font("Tahoma", 8F);
+			this.progressBarControlCustom.Properties.Appearance.ForeColor = System.Drawing.Color.Black;
+			this.progressBarControlCustom.Properties.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+			this.progressBarControlCustom.Properties.EndColor = System.Drawing.Color.Black;
+			this.progressBarControlCustom.Properties.LookAndFeel.UseDefaultLookAndFeel = false;
+			this.progressBarControlCustom.Properties.ProgressViewStyle = DevExpress.XtraEditors.Controls.ProgressViewStyle.Broken;
+			this.progressBarControlCustom.Properties.StartColor = System.Drawing.Color.Black;
+			this.progressBarControlCustom.Size = new System.Drawing.Size(458, 1);
+			this.progressBarControlCustom.TabIndex = 10;
 			// 
 			// FrmStartup
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(487, 325);
-			this.Controls.Add(this.progressBarControlCustom3);
+			this.Controls.Add(this.progressBarControlCustom);
 			this.Controls.Add(this.labelControlVersion);
 			this.Controls.Add(this.labelControlUser);
 			this.Controls.Add(this.labelControlCompanyName);
@@ -271,7 +270,7 @@ namespace PELDEBEX.Client.Login.Startup
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "Client Splash";
 			((System.ComponentModel.ISupportInitialize)(this.pictureBoxPELDEBEXLogo)).EndInit();
-			((System.ComponentModel.ISupportInitialize)(this.progressBarControlCustom3.Properties)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.progressBarControlCustom.Properties)).EndInit();
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}
@@ -301,18 +300,18 @@ namespace PELDEBEX.Client.Login.Startup
 					}));
 					return;
 				}
-				Thread t1 = new Thread(new ThreadStart(CreateSingleInstanceThread));
+				Thread thread = new Thread(new ThreadStart(CreateSingleInstanceThread));
 				// The module runs its own message loop on this thread, which Windows Forms
 				// requires to be STA.
-				t1.SetApartmentState(System.Threading.ApartmentState.STA);
-				t1.Name = "CreateSingleInstanceThread";
+				thread.SetApartmentState(System.Threading.ApartmentState.STA);
+				thread.Name = "CreateSingleInstanceThread";
 				// Background, so an open module window does not keep the process alive after the
 				// main thread ends.
-				t1.IsBackground = true;
+				thread.IsBackground = true;
 				// Reset before the thread starts, so a Load that signals early is not lost; the
 				// reset after the wait clears any late signal.
 				this.singleInstanceGrabbedEvent.Reset();
-				t1.Start();
+				thread.Start();
 				// Blocks the UI thread for at most 10000 ms until the module's Load handler
 				// signals; the result is ignored, so a timeout simply returns.
 				this.singleInstanceGrabbedEvent.WaitOne(10000, false);

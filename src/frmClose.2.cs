@@ -123,11 +123,11 @@ namespace PELDEBEX.Client.Login.Startup {
                 try {
                     var path = files[0];
                     var pic = new Bitmap(path);
-                    var pic1 = ConvertToGrayscale(pic);
+                    var grayscale = ConvertToGrayscale(pic);
                     // The source bitmap is released once the grey copy exists, so the file is no
                     // longer held open.
                     pic.Dispose();
-                    m_picDealerLogo.Image = pic1;
+                    m_picDealerLogo.Image = grayscale;
                     m_picDealerLogo.BringToFront();
                 } catch (Exception exception) {
                     // A missing or corrupt logo file is only logged; the designer logo stays in

@@ -121,7 +121,7 @@ namespace PELDEBEX.Client.Login.Startup.Tests
             {
                 using (Form form = Open("FrmClose"))
                 {
-                    var shown = (Bitmap)Field<PictureBox>(form, "pictureBox1").Image;
+                    var shown = (Bitmap)Field<PictureBox>(form, "pictureBoxLogo").Image;
 
                     Assert.Equal(4, shown.Width);
                     Assert.Equal(Color.FromArgb(124, 124, 124).ToArgb(), shown.GetPixel(0, 0).ToArgb());
