@@ -42,7 +42,7 @@ namespace PELDEBEX.Client.Login.Startup
                     if (o.Status == AsyncRequestStatus.Progress)
                     {
                         var msg =LanguageService.GetString(10995);
-                        OnWorkerProgress((long)o.Current, (long)o.Total, msg);
+                        OnWorkerProgress(o.Current, o.Total, msg);
                     }
                 }));
                 return updDir;

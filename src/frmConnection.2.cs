@@ -227,9 +227,8 @@ namespace PELDEBEX.Client.Login.Startup
                 connections.Add(connection);
             }
 
-            Connection[] temp = connections.ToArray();
             // Replaces the whole stored list, so removed items are gone once this is saved.
-            ClientRegistry.Connections = temp;
+            ClientRegistry.Connections = connections.ToArray();
             ClientRegistry.SaveConnections();
         }
 
@@ -270,10 +269,8 @@ namespace PELDEBEX.Client.Login.Startup
                 string proxyServerIP = m_txtProxyServerIp.Text.Trim();
                 string proxyServerPort = m_txtProxyServerPort.Text.Trim();
 
-                Connection connection = new Connection(label, username, password, serverIP, tcpPort, httpPort, publicComputer,
+                return new Connection(label, username, password, serverIP, tcpPort, httpPort, publicComputer,
                     useProxy, proxyServerIP, proxyServerPort);
-
-                return connection;
             }
         }
 
