@@ -85,15 +85,27 @@ namespace PELDEBEX.Client.Login.Startup.Tests
 
                 Assert.True(window.InvokeRequired);
                 Assert.Equal(ApartmentState.STA, window.Invoke(new Func<ApartmentState>(() => Thread.CurrentThread.GetApartmentState())));
-                // The second press with the cross-thread check that .NET makes under a debugger.
-                Control.CheckForIllegalCrossThreadCalls = true;
-                try
+                // The second press with the cross-thread check that .NET makes under a debugger; the
+                // module's thread waits meanwhile, as under Mono it would trip over the check itself.
+                using (var holding = new ManualResetEvent(false))
+                using (var held = new ManualResetEvent(false))
                 {
-                    Call(form, "OnKeyDown", press);
-                }
-                finally
-                {
-                    Control.CheckForIllegalCrossThreadCalls = false;
+                    window.BeginInvoke(new Action(() =>
+                    {
+                        holding.Set();
+                        held.WaitOne();
+                    }));
+                    holding.WaitOne();
+                    Control.CheckForIllegalCrossThreadCalls = true;
+                    try
+                    {
+                        Call(form, "OnKeyDown", press);
+                    }
+                    finally
+                    {
+                        Control.CheckForIllegalCrossThreadCalls = false;
+                        held.Set();
+                    }
                 }
                 Assert.Equal(1, module.NumItems);
                 Assert.Same(window, module[0]);

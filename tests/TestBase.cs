@@ -28,6 +28,8 @@ namespace PELDEBEX.Client.Login.Startup.Tests
             var setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.NonPublic | BindingFlags.Instance)
                 .GetValue(AppDomain.CurrentDomain);
             setup.ConfigurationFile = Path.Combine(Bin, "PELDEBEX.Client.Login.Startup.exe.config");
+            // Mono's X input method crashes now and then when two threads run windows.
+            Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
             LanguageService.Language = "English";
         }
 
