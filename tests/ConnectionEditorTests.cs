@@ -21,14 +21,16 @@ namespace PELDEBEX.Client.Login.Startup.Tests
             {
                 m_form = kind == "frmConnection" ? (Form)new frmConnection() : new FrmConnection();
                 m_names = kind == "frmConnection"
-                    ? new[] { "m_lvwConnections", "m_cmdAdd", "m_cmdOK", "m_txtLabel", "m_txtServerIP", "m_txtServerPortTcp", "m_txtServerPortHttp", "m_txtUsername" }
-                    : new[] { "m_lstConnections", "cmdNew", "cmdOk", "m_txtLabel", "m_txtIPAddress", "m_txtPortTcp", "m_txtPortHttp", "m_txtUsername" };
+                    ? new[] { "m_lvwConnections", "m_cmdAdd", "m_cmdOK", "m_txtLabel", "m_txtServerIP", "m_txtServerPortTcp", "m_txtServerPortHttp", "m_txtUsername", "m_cmdRemove" }
+                    : new[] { "m_lstConnections", "cmdNew", "cmdOk", "m_txtLabel", "m_txtIPAddress", "m_txtPortTcp", "m_txtPortHttp", "m_txtUsername", "cmdDelete" };
                 m_form.Show();
             }
 
             public ListView List => Field<ListView>(m_form, m_names[0]);
             public void Add() => Field<SimpleButton>(m_form, m_names[1]).PerformClick();
             public void Ok() => Field<SimpleButton>(m_form, m_names[2]).PerformClick();
+            public void Remove() => Field<SimpleButton>(m_form, m_names[8]).PerformClick();
+            public DialogResult Result => m_form.DialogResult;
             public TextEdit Label => Field<TextEdit>(m_form, m_names[3]);
             public TextEdit Server => Field<TextEdit>(m_form, m_names[4]);
             public TextEdit Tcp => Field<TextEdit>(m_form, m_names[5]);
@@ -84,6 +86,23 @@ namespace PELDEBEX.Client.Login.Startup.Tests
             SaveAndRestart(ClientRegistry.Connections);
 
             Assert.Equal(new[] { "A", "C", "HttpOnly" }, ClientRegistry.Connections.Select(c => c.Label).OrderBy(l => l));
+        }
+
+        [Theory]
+        [InlineData("frmConnection")]
+        [InlineData("FrmConnection")]
+        public void RemovingTheOnlyConnectionLeavesNoneSaved(string kind)
+        {
+            SaveAndRestart(StandInConnection(8443, "Office"));
+            using (var editor = new Editor(kind))
+            {
+                Answering(DialogResult.Yes, editor.Remove);
+                editor.Ok();
+                Assert.Equal(DialogResult.OK, editor.Result);
+            }
+            SaveAndRestart(ClientRegistry.Connections);
+
+            Assert.Empty(ClientRegistry.Connections);
         }
 
         [Theory]

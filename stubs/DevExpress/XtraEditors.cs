@@ -206,7 +206,7 @@ namespace DevExpress.XtraEditors
 
         protected override void OnTextChanged(EventArgs e)
         {
-            if (m_reverting)
+            if (m_reverting || Text == m_value)
                 return;
             var args = new ChangingEventArgs(m_value, Text);
             EditValueChanging?.Invoke(this, args);
